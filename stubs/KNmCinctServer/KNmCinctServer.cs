@@ -99,17 +99,14 @@ namespace KNmCinctServer
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
             var login = pDataIN != null && pDataIN.Length > 0 ? pDataIN[0] as string : null;
-            pDataOUT = Output("ProgramLogin", pDataIN);
-            pStError = "";
-            if (string.IsNullOrEmpty(login))
+            if (!string.IsNullOrEmpty(login))
             {
-                Call("ProgramLogin", false, (object)pDataIN);
-                pStError = "ProgramLogin: no user given";
-                return 1;
+                user = login;
             }
-            user = login;
             Call("ProgramLogin", false, (object)pDataIN);
-            return 0;
+            pDataOUT = Output("ProgramLogin", pDataIN);
+            pStError = string.IsNullOrEmpty(login) ? "ProgramLogin: no user given" : "";
+            return pStError.Length == 0 ? 0 : 1;
         }
 
         public int Generic(object[] pDataIN, out object[] pDataOUT)

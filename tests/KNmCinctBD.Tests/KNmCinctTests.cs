@@ -33,13 +33,13 @@ namespace KNmCinctBD.Tests
             host.Abort();
         }
 
-        private KNmCinct Bridge(string user = "ana")
+        private KNmCinct Bridge()
         {
             var bridge = new KNmCinct();
             bridge.Set_Appserver("localhost", port.ToString());
             object output;
             string error;
-            Assert.Equal(0, bridge.ProgramLogin(new object[] { user }, out output, out error));
+            Assert.Equal(0, bridge.ProgramLogin(new object[] { "ana" }, out output, out error));
             return bridge;
         }
 
