@@ -17,8 +17,8 @@ namespace KNmCinctBD
     public class KNmCinct : IKNmCinct, Midas.IAppServer, IDisposable
     {
         /// <summary>
-        /// Replaced, never closed, by Set_Appserver each time a retry reconnects, so the channel in
-        /// use can change between two calls.
+        /// Replaced by Set_Appserver, which aborts the old one, each time a retry reconnects, so the
+        /// channel in use can change between two calls.
         /// </summary>
         private ServiceReference.IKNmCinctWCF com;
         //variables de reintentos
@@ -77,19 +77,12 @@ namespace KNmCinctBD
                     return TRecords;
                 }
             }
-            catch (TimeoutException) //reintento por timeout
+            catch (TimeoutException e)
             {
-                // Same single retry as for a lost connection.
+                // The service may have applied the delta already, so only the session is rebuilt
+                // and the delta is not sent again.
                 InicializaServer();
-                var TRecords = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (TRecords == null)
-                {
-                    return System.DBNull.Value;
-                }
-                else
-                {
-                    return TRecords;
-                }
+                throw new COMException(e.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -526,14 +519,11 @@ namespace KNmCinctBD
                 pDataOUT = apDataOUT;
                 return Result;
             }
-            catch (TimeoutException)
+            catch (TimeoutException e)
             {
+                // The service may have run the statement already, so it is not sent again.
                 InicializaServer();
-                var Pdatain = (object[])pDataIN;
-                object[] apDataOUT;
-                var Result = com.EjecutarSQL(Pdatain, out apDataOUT, out pStError);
-                pDataOUT = apDataOUT;
-                return Result;
+                throw new COMException(e.GetType().FullName + "  " + Message);
             }
             catch (Exception e)
             {
@@ -645,6 +635,10 @@ namespace KNmCinctBD
             // still leaves them saved for the next retry.
             g_valueB = valueB;
             //crea la conexion
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new ServiceWrapper<ServiceReference.IKNmCinctWCF>(valueA, valueB).Channel;
         }
         public void Dispose()

@@ -161,18 +161,25 @@ namespace KNmCinctBD.Tests
             object output;
             string error;
             int recs;
+            int errors;
             LoseSession(true);
             Assert.Equal("AS_GetRecords ana: \"prov\", 1, 0, \"q\", [\"x\"], null",
                          bridge.AS_GetRecords("prov", 1, out recs, 0, "q", ref parameters, ref owner));
             Assert.Equal("", parameters);
             LoseSession(true);
-            Assert.Equal(0, bridge.EjecutarSQL(new object[] { "sql" }, out output, out error));
-            Assert.Equal(new object[] { "EjecutarSQL", "sql" }, output);
-            LoseSession(true);
             Assert.Equal(0, bridge.Progreso(new object[] { "p" }, out output, out error));
             Assert.Equal(new object[] { "Progreso", "p" }, output);
-            Assert.Contains("EjecutarSQL ana: [\"sql\"]", served.ToString());
             Assert.Contains("Progreso ana: [\"p\"]", served.ToString());
+            LoseSession(true);
+            var e = Assert.Throws<COMException>(() => bridge.EjecutarSQL(new object[] { "sql" }, out output, out error));
+            Assert.EndsWith(Inactivity, e.Message);
+            LoseSession(true);
+            e = Assert.Throws<COMException>(() => bridge.AS_ApplyUpdates("prov", "delta", 0, out errors, ref owner));
+            Assert.EndsWith(Inactivity, e.Message);
+            Assert.DoesNotContain("EjecutarSQL", served.ToString());
+            Assert.DoesNotContain("AS_ApplyUpdates", served.ToString());
+            Assert.Equal(0, bridge.EjecutarSQL(new object[] { "sql" }, out output, out error));
+            Assert.Equal(new object[] { "EjecutarSQL", "sql" }, output);
         }
 
         [Fact]
