@@ -12,7 +12,7 @@ namespace KNmCinctBD
         /// <summary>
         /// Must be called first. It creates the channel used by every other member.
         /// </summary>
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         /// <summary>
         /// Its input is remembered and replayed on reconnect. A return of 1 means failure.
         /// </summary>

@@ -33,8 +33,8 @@ namespace KNmCinctBD
         /// Set_Appserver stores the endpoint arguments here so InicializaServer can rebuild the
         /// same channel later without asking the caller.
         /// </summary>
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
         /// <summary>
         /// From IAppServer
         /// </summary>
@@ -616,7 +616,7 @@ namespace KNmCinctBD
             // The order matters: the channel must be rebuilt before the login replay, which runs
             // on the new channel. If ProgramLogin was never called, g_data_in is null; the cast
             // inside ProgramLogin passes, and the null array goes to the service.
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             // A login status of 1 is treated as failure and aborts the retry with the service's
             // error text. A connection failure during the replay returns 0 and therefore counts as
             // success.
@@ -626,20 +626,20 @@ namespace KNmCinctBD
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
             //Guarda variables iniciales
 
-            g_valueA = valueA;
+            g_host = host;
             // The saved values are updated before the channel is created, so a failed creation
             // still leaves them saved for the next retry.
-            g_valueB = valueB;
+            g_port = port;
             //crea la conexion
             if (com != null)
             {
                 ((IClientChannel)com).Abort();
             }
-            com = new ServiceWrapper<ServiceReference.IKNmCinctWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<ServiceReference.IKNmCinctWCF>(host, port).Channel;
         }
         public void Dispose()
         {
