@@ -82,7 +82,7 @@ namespace KNmCinctBD
                 // The service may have applied the delta already, so only the session is rebuilt
                 // and the delta is not sent again.
                 InicializaServer();
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -175,9 +175,9 @@ namespace KNmCinctBD
             }
             catch (TimeoutException e)
             {
-                // Timeouts are not retried here. The fixed inactivity message from the Message
+                // Timeouts are not retried here. The text of the InactivityMessage
                 // field is reported instead of the exception text.
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -202,7 +202,7 @@ namespace KNmCinctBD
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -227,7 +227,7 @@ namespace KNmCinctBD
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -252,7 +252,7 @@ namespace KNmCinctBD
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -279,7 +279,7 @@ namespace KNmCinctBD
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -356,11 +356,11 @@ namespace KNmCinctBD
             {
                 // Generic never retries. Both connection loss and timeout report the inactivity
                 // message.
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -380,11 +380,11 @@ namespace KNmCinctBD
             }
             catch (CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -404,11 +404,11 @@ namespace KNmCinctBD
             }
             catch (CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -431,11 +431,11 @@ namespace KNmCinctBD
             }
             catch (CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -457,11 +457,11 @@ namespace KNmCinctBD
             }
             catch (CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -482,11 +482,11 @@ namespace KNmCinctBD
             }
             catch (CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -523,7 +523,7 @@ namespace KNmCinctBD
             {
                 // The service may have run the statement already, so it is not sent again.
                 InicializaServer();
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -607,7 +607,7 @@ namespace KNmCinctBD
         /// Fixed text used in place of the exception message for timeouts and for connection losses
         /// that are not retried.
         /// </summary>
-        string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        string InactivityMessage = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
 
         //Métodos extra para reintentos y poder salir del timeout por estar inactivo
