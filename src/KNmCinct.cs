@@ -105,7 +105,7 @@ namespace KNmCinctBD
                 Params = "";
             }
             object[] p;
-            if (Params is object[] && !(Params is System.DBNull))
+            if (Params is object[])
             {
                 p = (object[])Params;
             }
@@ -295,11 +295,9 @@ namespace KNmCinctBD
                 // reconnect. It is stored before the call, so a failed login still replaces it.
                 g_data_in = p_data_in;
 
-                var dataInput = (object[])p_data_in;
-
                 object[] dataOutput;
 
-                var statuscode = com.ProgramLogin(dataInput, out dataOutput, out p_txtError);
+                var statuscode = com.ProgramLogin((object[])p_data_in, out dataOutput, out p_txtError);
 
                 p_data_out = dataOutput;
                 return statuscode;
@@ -420,9 +418,8 @@ namespace KNmCinctBD
         {
             try
             {
-                var Parrprograma = (object[])pArrPrograma;
                 object[] apDataOUT;
-                com.BuscarPathProgramaArreglo(Parrprograma, pStParams, pStTipUsua, pStCodUsua, out apDataOUT);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out apDataOUT);
                 pDataOUT = apDataOUT;
             }
             catch (FaultException e)
@@ -447,9 +444,7 @@ namespace KNmCinctBD
         {
             try
             {
-                var Pdatain = (object[])pDataIN;
-                var Result = com.GenerarRMT(Pdatain);
-                return Result;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException e)
             {
@@ -473,8 +468,7 @@ namespace KNmCinctBD
         {
             try
             {
-                var Pdatain = (object[])pDataIN;
-                com.AsignaEmpresa(Pdatain);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException e)
             {
@@ -498,9 +492,8 @@ namespace KNmCinctBD
         {
             try
             {
-                var Pdatain = (object[])pDataIN;
                 object[] apDataOUT;
-                var Result = com.EjecutarSQL(Pdatain, out apDataOUT, out pStError);
+                var Result = com.EjecutarSQL((object[])pDataIN, out apDataOUT, out pStError);
                 pDataOUT = apDataOUT;
                 return Result;
             }
@@ -513,9 +506,8 @@ namespace KNmCinctBD
                 // Only the session is rebuilt. The same input is sent again, so whatever the
                 // service did before the failure may be applied twice.
                 InicializaServer();
-                var Pdatain = (object[])pDataIN;
                 object[] apDataOUT;
-                var Result = com.EjecutarSQL(Pdatain, out apDataOUT, out pStError);
+                var Result = com.EjecutarSQL((object[])pDataIN, out apDataOUT, out pStError);
                 pDataOUT = apDataOUT;
                 return Result;
             }
@@ -535,9 +527,8 @@ namespace KNmCinctBD
         {
             try
             {
-                var data = (object[])pDataIn;
                 object[] adata;
-                var statusCode = com.Procesar(data, out adata, out pStError);
+                var statusCode = com.Procesar((object[])pDataIn, out adata, out pStError);
                 pDataOut = adata;
                 return statusCode;
             }
@@ -569,9 +560,8 @@ namespace KNmCinctBD
         {
             try
             {
-                var data = (object[])pDataIn;
                 object[] adata;
-                var statusCode = com.Progreso(data, out adata, out pStError);
+                var statusCode = com.Progreso((object[])pDataIn, out adata, out pStError);
                 pDataOut = adata;
                 return statusCode;
             }
@@ -583,18 +573,16 @@ namespace KNmCinctBD
             {
                 // Unlike Procesar, Progreso reconnects and retries once.
                 InicializaServer();
-                var Pdatain = (object[])pDataIn;
                 object[] apDataOUT;
-                var Result = com.Progreso(Pdatain, out apDataOUT, out pStError);
+                var Result = com.Progreso((object[])pDataIn, out apDataOUT, out pStError);
                 pDataOut = apDataOUT;
                 return Result;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                var Pdatain = (object[])pDataIn;
                 object[] apDataOUT;
-                var Result = com.Progreso(Pdatain, out apDataOUT, out pStError);
+                var Result = com.Progreso((object[])pDataIn, out apDataOUT, out pStError);
                 pDataOut = apDataOUT;
                 return Result;
             }
